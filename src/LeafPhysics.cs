@@ -96,6 +96,10 @@ public class LeafPhysics : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // The multipliers drift toward their targets as time passes.
+        foreach (TweeningForce force in new[] { PlusX, MinusX, PlusZ, MinusZ, TorqueX, TorqueZ })
+            force.Update(Time.deltaTime);
+
         Vector3 velocity = body.velocity;
         // Resting or nearly still leaves, below 0.1 units/s, get no wind forces.
         if (velocity.sqrMagnitude > 0.01f)

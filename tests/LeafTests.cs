@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -49,5 +50,24 @@ public class LeafTests : SceneTest
         // Free fall would drop 19.6 units in these two seconds.
         Run(100);
         Assert.InRange(leaf.transform.position.y, 95, 100);
+    }
+
+    [Fact]
+    public void LiftOfALeafHeldFallingKeepsChangingWithinItsBounds()
+    {
+        LeafPhysics leaf = Leaf(new Vector3(0, 100, 0));
+        Rigidbody body = leaf.gameObject.GetComponent<Rigidbody>();
+        const float speed = 1;
+        List<float> lifts = new List<float>();
+        for (int frame = 0; frame < 20; frame++)
+        {
+            body.velocity = new Vector3(0, -speed, 0);
+            leaf.transform.rotation = Quaternion.identity;
+            Run(1);
+            lifts.Add((body.velocity.y + speed) / 0.02f + 9.81f);
+        }
+        // Four lifts of BaseWindForce times the fall speed, each times 1 plus a multiplier from 0 to 1.
+        Assert.All(lifts, lift => Assert.InRange(lift, 4 * leaf.BaseWindForce * speed, 8 * leaf.BaseWindForce * speed));
+        Assert.All(lifts.Zip(lifts.Skip(1)), pair => Assert.NotEqual(pair.First, pair.Second));
     }
 }
