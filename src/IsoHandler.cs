@@ -87,6 +87,9 @@ public class IsoHandler : MonoBehaviour
             // Behind is rebuilt every frame, so it must be cleared before the raycasts.
             pieceList[i].Behind.Clear();
             pieceList[i].CameraSpace = mainCamera.WorldToScreenPoint(pieceList[i].LinkedImage.transform.position);
+            // A piece with ManualDepth sorts at its Depth, not at the depth of its position.
+            if (pieceList[i].ManualDepth)
+                pieceList[i].CameraSpace.z = pieceList[i].Depth;
         }
 
         // Get sprites in camera space

@@ -70,4 +70,16 @@ public class IsoTests : SceneTest
         Assert.Same(world.transform, sprite.Mesh.transform.parent);
         Assert.Equal(world.transform.forward, sprite.Mesh.transform.forward);
     }
+
+    [Fact]
+    public void ManualDepthSortsAPieceAtItsDepth()
+    {
+        IsoPiece far = Piece(new Vector3(0, 1, 0)), near = Piece(new Vector3(-3, 1, -3));
+        Run(1);
+        Assert.True(Distance(far.LinkedImage) > Distance(near.LinkedImage));
+        near.ManualDepth = true;
+        near.Depth = Distance(far.LinkedImage) + 1;
+        Run(1);
+        Assert.True(Distance(near.LinkedImage) > Distance(far.LinkedImage));
+    }
 }
