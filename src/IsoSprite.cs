@@ -40,6 +40,9 @@ public class IsoSprite : MonoBehaviour
         IsoHandler handler = GameObject.FindObjectOfType<IsoHandler>();
         if (handler != null)
             handler.RemoveIsoSprite(this);
+        // A mesh moved under IsoWorld is no longer a child, so it is destroyed with this sprite here.
+        if (IsoPerspective)
+            Destroy(Mesh);
     }
 
     // Update is called once per frame

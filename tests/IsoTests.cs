@@ -69,6 +69,8 @@ public class IsoTests : SceneTest
         Run(1);
         Assert.Same(world.transform, sprite.Mesh.transform.parent);
         Assert.Equal(world.transform.forward, sprite.Mesh.transform.forward);
+        Object.Destroy(sprite.gameObject);
+        Assert.Null(GameObject.Find("Mesh"));
     }
 
     [Fact]
