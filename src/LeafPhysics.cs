@@ -93,10 +93,10 @@ public class LeafPhysics : MonoBehaviour
         TorqueZ = new TweeningForce(-1, 1, 0.5f, 2);
     }
 
-    // Update is called once per frame
-    void Update()
+    // FixedUpdate is called once per physics step, so the forces do not depend on the frame rate
+    void FixedUpdate()
     {
-        // The multipliers drift toward their targets as time passes.
+        // The multipliers drift toward their targets as time passes; here Time.deltaTime is the step.
         foreach (TweeningForce force in new[] { PlusX, MinusX, PlusZ, MinusZ, TorqueX, TorqueZ })
             force.Update(Time.deltaTime);
 

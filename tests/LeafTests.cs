@@ -38,17 +38,19 @@ public class LeafTests : SceneTest
         Assert.Equal(leaves.Length, Object.FindObjectsOfType<LeafPhysics>().Length);
     }
 
-    [Fact]
-    public void FallingLeafGetsLiftAndALeafAtRestNone()
+    [Theory]
+    [InlineData(1)]
+    [InlineData(4)]
+    public void FallingLeafGetsLiftAndALeafAtRestNone(int framesAPhysicsStep)
     {
         LeafPhysics leaf = Leaf(new Vector3(0, 100, 0));
         Rigidbody body = leaf.gameObject.GetComponent<Rigidbody>();
-        Run(1);
+        Run(framesAPhysicsStep, 0.02f / framesAPhysicsStep);
         Assert.Equal(new Vector3(0, -9.81f * 0.02f, 0), body.velocity);
         Assert.Equal(Quaternion.identity, leaf.transform.rotation);
 
-        // Free fall would drop 19.6 units in these two seconds.
-        Run(100);
+        // Free fall would drop 19.6 units in these two seconds, at any frame rate.
+        Run(100 * framesAPhysicsStep, 0.02f / framesAPhysicsStep);
         Assert.InRange(leaf.transform.position.y, 95, 100);
     }
 

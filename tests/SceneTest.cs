@@ -11,9 +11,9 @@ public abstract class SceneTest
 {
     protected SceneTest() => Engine.Clear();
 
-    protected static void Run(int frames)
+    protected static void Run(int frames, float frameTime = 0.02f)
     {
         for (int i = 0; i < frames; i++)
-            Engine.Step(0.02f);
+            Engine.Step(frameTime);
     }
 }

@@ -164,22 +164,36 @@ namespace UnityEngine
     public static class Engine
     {
         /// <summary>
-        /// Advances one frame: Start on behaviours that have not started, then Update on all, one
-        /// physics step, and LateUpdate on all.
+        /// The engine's default physics step, in seconds.
+        /// </summary>
+        const float FixedDeltaTime = 0.02f;
+        static double physicsTime;
+
+        /// <summary>
+        /// Advances one frame: Start on behaviours that have not started; then, for each physics
+        /// step of 0.02 s that the frame's time completes, FixedUpdate on all and the step; then
+        /// Update and LateUpdate on all.
         /// </summary>
         public static void Step(float deltaTime)
         {
-            Time.deltaTime = deltaTime;
             MonoBehaviour[] behaviours = Object.FindObjectsOfType<MonoBehaviour>();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))
             {
                 behaviour.started = true;
                 Send(behaviour, "Start");
             }
+            // Within FixedUpdate, Time.deltaTime is the physics step, as in the engine.
+            Time.deltaTime = FixedDeltaTime;
+            for (physicsTime += deltaTime; physicsTime >= FixedDeltaTime; physicsTime -= FixedDeltaTime)
+            {
+                foreach (MonoBehaviour behaviour in behaviours)
+                    Send(behaviour, "FixedUpdate");
+                foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+                    body.Step(FixedDeltaTime);
+            }
+            Time.deltaTime = deltaTime;
             foreach (MonoBehaviour behaviour in behaviours)
                 Send(behaviour, "Update");
-            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
-                body.Step(deltaTime);
             foreach (MonoBehaviour behaviour in behaviours)
                 Send(behaviour, "LateUpdate");
         }
