@@ -159,6 +159,13 @@ public class AnimationHandler : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        // The mesh and the renderer's material instance were made for this handler.
+        Destroy(mesh);
+        Destroy(mat);
+    }
+
     void Update()
     {
     }

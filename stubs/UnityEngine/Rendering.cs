@@ -53,7 +53,7 @@ namespace UnityEngine
         }
     }
 
-    public class Material
+    public class Material : Object
     {
         readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
@@ -67,7 +67,7 @@ namespace UnityEngine
         public Vector3 max;
     }
 
-    public class Mesh
+    public class Mesh : Object
     {
         public Vector3[] vertices { get; private set; }
         public Vector2[] uv { get; private set; }

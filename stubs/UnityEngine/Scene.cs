@@ -50,12 +50,16 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Calls OnDestroy and takes the object and its children out of the scene.
+        /// Calls OnDestroy and takes a game object and its children out of the scene. Assets, such
+        /// as meshes and materials, hold nothing here that needs freeing.
         /// </summary>
-        public static void Destroy(GameObject obj)
+        public static void Destroy(Object obj)
         {
-            obj.transform.parent = null;
-            Remove(obj);
+            if (obj is GameObject gameObject)
+            {
+                gameObject.transform.parent = null;
+                Remove(gameObject);
+            }
         }
 
         static void Remove(GameObject obj)
