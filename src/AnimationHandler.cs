@@ -21,7 +21,7 @@ public class AnimationHandler : MonoBehaviour
     private Material mat;
     private Mesh mesh;
     private AnimationInfo animationInfo;
-    private Vector3 spriteSize = new Vector2();
+    private Vector3 spriteSize = new Vector3();
     /// <summary>
     /// Working buffers reused for every mesh rebuild. UpdateMesh overwrites all four entries, so
     /// the starting values only seed the mesh.
@@ -78,7 +78,7 @@ public class AnimationHandler : MonoBehaviour
     {
         // The width is split into the four direction columns. The height uses integer division, so
         // a 100 px sheet with 3 frames gives 33 px rows and leaves a remainder.
-        spriteSize = new Vector3(animationInfo.Sheet.width * 0.25f, (float)(animationInfo.Sheet.height / animationInfo.Frames), 1);
+        spriteSize = new Vector3(animationInfo.Sheet.width * 0.25f, animationInfo.Sheet.height / animationInfo.Frames, 1);
         mat.SetTexture("_MainTex", animationInfo.Sheet);
     }
 
@@ -109,10 +109,10 @@ public class AnimationHandler : MonoBehaviour
         float y0 = Frame * (spriteSize.y / animationInfo.Sheet.height);
         float y1 = y0 + (spriteSize.y / animationInfo.Sheet.height);
 
-        uvs[0] = new Vector3(x1, y1);
-        uvs[1] = new Vector3(x1, y0);
-        uvs[2] = new Vector3(x0, y0);
-        uvs[3] = new Vector3(x0, y1);
+        uvs[0] = new Vector2(x1, y1);
+        uvs[1] = new Vector2(x1, y0);
+        uvs[2] = new Vector2(x0, y0);
+        uvs[3] = new Vector2(x0, y1);
 
         mesh.SetUVs(0, uvs);
 
