@@ -20,13 +20,13 @@ public class LeafSpawner : MonoBehaviour
     {
         // Seconds between spawns. For example, Rate 5 gives 0.2 s. A Rate of 0 gives infinity and
         // nothing spawns.
-        float rate = 1f / Rate;
+        float interval = 1f / Rate;
         time += Time.deltaTime;
 
         // A long frame spawns several leaves at once, which keeps the average rate.
-        while(time > rate)
+        while(time > interval)
         {
-            time -= rate;
+            time -= interval;
             Vector2 positionOffset = UnityEngine.Random.insideUnitCircle;
             Vector3 position = transform.position + new Vector3(positionOffset.x * Radius, 0, positionOffset.y * Radius);
 
